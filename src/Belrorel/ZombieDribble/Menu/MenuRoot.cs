@@ -3,11 +3,8 @@ using Belrorel.Framework.Behaviours.Core;
 using Adic;
 using Belrorel.Framework.Services.Abstractions;
 using Belrorel.Framework.Services;
-using Belrorel.Framework.Factories;
 using Belrorel.Framework.Behaviours;
-using Belrorel.ZombieDribble.Common.FSM;
 using Belrorel.ZombieDribble.Common.ValueObjects;
-using Belrorel.ZombieDribble.Common.Behaviours;
 using Belrorel.ZombieDribble.Settings.Behaviours;
 
 namespace Belrorel.ZombieDribble.Menu

@@ -69,6 +69,7 @@ namespace HutongGames.PlayMaker.Actions
           // The prefab must carry a StoreItemRenderer; assigning its item triggers the full
           // redraw.
           Transform itemUI = pool.Spawn(poolName.Value, prefab);
+          itemUI.SetParent(parent, false);
           itemUI.GetComponent<StoreItemRenderer>().item = item;
         }
       }

@@ -3,6 +3,7 @@ using Belrorel.ZombieDribble.Common.ValueObjects;
 using Belrorel.Framework.Services.Abstractions;
 using Belrorel.Framework.FSM;
 using Belrorel.ZombieDribble.Common.Services.Social;
+using Belrorel.ZombieDribble.Common.Constants;
 using Adic;
 using System.Collections.Generic;
 
@@ -81,9 +82,9 @@ namespace HutongGames.PlayMaker.Actions
 				// retried.
 				if(socialService.isAuthenticated) 
 				{
-					socialService.ReportScore(gameSession.score, "YOUR_SCORE_LEADERBOARD_ID");
-					socialService.ReportScore(gameSession.dribbleCounter, "YOUR_DRIBBLES_LEADERBOARD_ID");
-					socialService.ReportScore(gameSession.freestyleCounter, "YOUR_FREESTYLES_LEADERBOARD_ID");
+					socialService.ReportScore(gameSession.score, LeaderboardID.HIGHSCORES);
+					socialService.ReportScore(gameSession.dribbleCounter, LeaderboardID.DRIBBLES);
+					socialService.ReportScore(gameSession.freestyleCounter, LeaderboardID.FREESTYLES);
 				}
 			}
 

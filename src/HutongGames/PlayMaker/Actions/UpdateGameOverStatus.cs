@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Belrorel.Framework.Services.Parsers;
 using Belrorel.Framework.Localization.Readers.Plist;
 using Belrorel.ZombieDribble.Common.ValueObjects;
 using Belrorel.Framework.FSM;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
-using Belrorel.Framework.Services.Parsers;
 using Belrorel.Framework.Localization.Readers.Plist;
 using Belrorel.ZombieDribble.Common.ValueObjects;
 using Belrorel.Framework.FSM;

@@ -4,7 +4,6 @@ using Adic;
 using Belrorel.Framework.Behaviours.Core;
 using Belrorel.ZombieDribble.Common.Constants;
 using Belrorel.ZombieDribble.Common.ValueObjects;
-using Belrorel.ZombieDribble.Settings.Constants;
 
 namespace Belrorel.ZombieDribble.Settings.Behaviours
 {

@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using Adic;
 using Belrorel.Framework.Behaviours.Core;
 using Belrorel.Framework.Services.Abstractions;
-using Belrorel.Framework.ValueObjects;
 using Belrorel.ZombieDribble.Common.ValueObjects;
 using Belrorel.ZombieDribble.Common.Constants;
-using Belrorel.ZombieDribble.Settings.Constants;
 
 namespace Belrorel.ZombieDribble.Settings.Behaviours
 {
