@@ -25,7 +25,7 @@ namespace UnityEngine
         private static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        private static bool loading;
+        private static bool loading, resetting;
 
         /// <summary>Runs when Reset clears the scene, so other stand-ins can clear their own records.</summary>
         public static event Action Resetting;
@@ -73,8 +73,13 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears time, input and the records of the stand-ins.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray())
-                if (!go.destroyed && go.transform.parent == null) Destroy(go);
+            resetting = true;
+            try
+            {
+                foreach (var go in objects.ToArray())
+                    if (!go.destroyed && go.transform.parent == null) Destroy(go);
+            }
+            finally { resetting = false; }
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
@@ -129,6 +134,10 @@ namespace UnityEngine
             try
             {
                 method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { argument });
+            }
+            catch (TargetInvocationException e) when (resetting)
+            {
+                Debug.LogError(e.InnerException);
             }
             catch (TargetInvocationException e)
             {
