@@ -385,7 +385,7 @@ namespace UnityEngine
         public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f) + 0f; // no negative zero, which Unity's runtime prints as "0"
         public static float Floor(float f) => (float)Math.Floor(f);
         /// <summary>Rounds half to even, like Unity.</summary>
         public static float Round(float f) => (float)Math.Round(f);
