@@ -19,6 +19,7 @@ namespace UnityEngine
         private static double now;
 
         public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float time { get { return (float)now; } }
         public static float realtimeSinceStartup { get { return (float)now; } }
         public static int frameCount { get; private set; }

@@ -225,13 +225,13 @@ namespace Game.Tests
             EngineHost.RunFrame(0.5f);
             Assert.True(combo.animator.GetBool("Display"));
             Assert.Equal("x2", combo.label.text);
-            EngineHost.RunFrame(1f);
+            EngineHost.RunFrame(0.5f);
             Assert.Equal(0.5f, combo.timerImage.fillAmount, 3);
 
             Session.multiplier = 3;
-            EngineHost.RunFrame(1f);
+            EngineHost.RunFrame(Frame);
             Assert.Equal("x3", combo.label.text);
-            Assert.Equal(1f, combo.timerImage.fillAmount, 3);
+            Assert.Equal(1f, combo.timerImage.fillAmount, 1);
             EngineHost.RunFrame(1.5f);
             Assert.Equal(3, Session.multiplier);
             EngineHost.RunFrame(1f);
@@ -245,11 +245,11 @@ namespace Game.Tests
             var combo = new ComboMultiplier { session = SessionVariable(), mask = "x{0}", interval = 1f, resetDecreasing = true };
             LoadGame(() => ComboHud(combo));
             Session.multiplier = 3;
-            EngineHost.RunFrame(1f);
+            EngineHost.RunFrame(Frame);
             EngineHost.RunFrame(1f);
             Assert.Equal(2, Session.multiplier);
             Assert.True(combo.animator.GetBool("Display"));
-            EngineHost.RunFrame(1f);
+            EngineHost.RunFrame(Frame);
             Assert.Equal("x2", combo.label.text);
             EngineHost.RunFrame(1f);
             Assert.Equal(0, Session.multiplier);

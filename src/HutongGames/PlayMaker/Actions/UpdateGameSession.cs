@@ -52,7 +52,7 @@ namespace HutongGames.PlayMaker.Actions
     			// Each factor below 1 counts as 1, so a zero or negative multiplier never cancels
     			// points; for example 10 points × 2 × 3 × 1 adds 60.
     			if (this.points.Value > 0)
-                    session.score += this.points.Value * (this.pointsMultiplier.IsNone ? 1 : this.pointsMultiplier.Value) * (session.multiplier < 1 ? 1 : session.multiplier) * (session.wave.scoreMultiplier < 1 ? 1 : session.wave.scoreMultiplier);
+                    session.score += this.points.Value * (this.pointsMultiplier.IsNone || this.pointsMultiplier.Value < 1 ? 1 : this.pointsMultiplier.Value) * (session.multiplier < 1 ? 1 : session.multiplier) * (session.wave.scoreMultiplier < 1 ? 1 : session.wave.scoreMultiplier);
 
                 // Stamina, multiplier and dribble deltas are added even when negative; only points
                 // and kills must be positive.

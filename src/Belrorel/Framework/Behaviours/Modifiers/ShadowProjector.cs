@@ -14,6 +14,12 @@ namespace Belrorel.Framework.Behaviours.Modifiers
         [Tooltip("Height of the ground.")]
         public float groundHeight;
 
+        protected void Awake()
+        {
+            // Awake runs even while this is disabled, so a projector disabled before it woke hides its shadow too.
+            shadow.gameObject.SetActive(enabled);
+        }
+
         protected void OnEnable()
         {
             shadow.gameObject.SetActive(true);
