@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        public static Object Clone(Object original, Vector3? position = null, Quaternion? rotation = null)
+        public static Object Clone(Object original)
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             if (original is ScriptableObject asset)
@@ -39,8 +39,6 @@ namespace UnityEngine
                     CopyFields(component, pair.Value, map);
 
             root.name = source.name + "(Clone)";
-            if (position.HasValue) root.transform.position = position.Value;
-            if (rotation.HasValue) root.transform.rotation = rotation.Value;
             root.active = source.active;
             if (root.activeInHierarchy) EngineHost.ActiveChanged(root, false);
             return original is GameObject ? root : (Object)map[original];
@@ -55,7 +53,6 @@ namespace UnityEngine
             clone.layer = source.layer;
             clone.transform.localPosition = source.transform.localPosition;
             clone.transform.localRotation = source.transform.localRotation;
-            clone.transform.localScale = source.transform.localScale;
             map[source] = clone;
             map[source.transform] = clone.transform;
             foreach (var child in source.transform.children.ToArray())

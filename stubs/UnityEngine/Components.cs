@@ -86,36 +86,22 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = FreezePositionX | FreezePositionY | FreezePositionZ,
-        FreezeRotation = FreezeRotationX | FreezeRotationY | FreezeRotationZ,
-        FreezeAll = FreezePosition | FreezeRotation
+        FreezeRotationZ = 64
     }
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
         [SerializeField] private RigidbodyConstraints m_Constraints;
-        [SerializeField] private bool m_IsKinematic;
 
+        public Vector3 velocity { get; set; }
+
+        /// <summary>Rotations that physics may not change. Nothing here rotates a body.</summary>
         public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
-        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 
-        /// <summary>Moves the body by its velocity over one fixed step, on the axes that are not frozen.</summary>
-        internal void Step(float deltaTime)
-        {
-            if (isKinematic) return;
-            var move = velocity * deltaTime;
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) move.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) move.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) move.z = 0;
-            transform.position += move;
-        }
+        /// <summary>Moves the body by its velocity over one fixed step.</summary>
+        internal void Step(float deltaTime) { transform.position += velocity * deltaTime; }
     }
 
     public class Collider : Component
@@ -226,19 +212,8 @@ namespace UnityEngine
         /// <summary>Stand-in only: the clips this source played, in order.</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
 
-        public AudioClip clip;
         public bool mute;
         public bool loop;
-
-        public bool isPlaying { get; private set; }
-
-        public void Play()
-        {
-            isPlaying = clip != null;
-            if (clip != null) played.Add(clip);
-        }
-
-        public void Stop() { isPlaying = false; }
 
         public void PlayOneShot(AudioClip oneShot) { played.Add(oneShot); }
     }

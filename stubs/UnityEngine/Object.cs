@@ -31,12 +31,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Cloner.Clone(original, position, rotation);
-            return clone;
-        }
     }
 
     public sealed class GameObject : Object
@@ -44,8 +38,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         private string objectTag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -153,8 +145,6 @@ namespace UnityEngine
                 EngineHost.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -166,7 +156,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time); }
-        public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
         public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
     }

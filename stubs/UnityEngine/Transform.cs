@@ -1,12 +1,11 @@
 // Stand-in for Unity's Transform and RectTransform, written for this project's callers: a parent/child hierarchy
-// with local and world position, rotation and scale, found by path, with Unity's point and direction conversions.
+// with local and world position and rotation, found by path, with Unity's point and direction conversions. There is
+// no scale: nothing here scales an object.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component
     {
         private Transform parentTransform;
@@ -14,16 +13,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Vector3 localScale { get; set; } = Vector3.one;
-
-        private Vector3 lossyScale
-        {
-            get
-            {
-                var scale = parentTransform == null ? Vector3.one : parentTransform.lossyScale;
-                return Vector3.Scale(scale, localScale);
-            }
-        }
 
         public Vector3 position
         {
@@ -37,15 +26,10 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent
         {
@@ -87,16 +71,8 @@ namespace UnityEngine
 
         public Transform FindChild(string path) { return Find(path); }
 
-        public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
-
-        public Vector3 InverseTransformPoint(Vector3 point)
-        {
-            var local = Quaternion.Inverse(rotation) * (point - position);
-            var scale = lossyScale;
-            return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+        public Vector3 TransformPoint(Vector3 point) { return position + rotation * point; }
+        public Vector3 InverseTransformPoint(Vector3 point) { return Quaternion.Inverse(rotation) * (point - position); }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public void LookAt(Transform target) { LookAt(target.position); }
@@ -107,12 +83,8 @@ namespace UnityEngine
             if (direction.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(direction, Vector3.up);
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var turn = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * turn;
-            else rotation = turn * rotation;
-        }
+        /// <summary>Turns by the angles about the object's own axes.</summary>
+        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
     }
