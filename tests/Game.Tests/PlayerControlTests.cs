@@ -100,7 +100,7 @@ namespace Game.Tests
         public void TapSwipeAndHoldStartFreestyleDashAndAChargedKick()
         {
             var player = LoadPlayer(p => MakeEnemy(new Vector3(0.5f, 0f, 3f)));
-            var control = GameObject.FindGameObjectsWithTag("Untagged").Select(go => go.GetComponent<ActionControl>()).First(c => c != null);
+            var control = TouchArea;
             var animator = player.GetComponent<Animator>();
             var kick = player.GetComponent<KickExecutor>();
 

@@ -102,6 +102,9 @@ namespace Game.Tests
             control.OnPointerUp(new PointerEventData { position = to });
         }
 
+        /// <summary>The touch area of the last player made.</summary>
+        protected static ActionControl TouchArea { get; private set; }
+
         /// <summary>
         /// The player as the game scene holds it, on the "Locomotion" state, with its balls, the kick target marker,
         /// the touch area and the hand-held camera; enemies are tagged "Enemy" and kickable while chasing.
@@ -149,10 +152,10 @@ namespace Game.Tests
             freestyle.camera = follower;
             freestyle.listeners = new PlayMakerFSM[0];
 
-            var actions = Make<ActionControl>("Touch Area");
-            actions.dashExecutor = player.GetComponent<DashExecutor>();
-            actions.freestyleExecutor = freestyle;
-            actions.kickExecutor = kick;
+            TouchArea = Make<ActionControl>("Touch Area");
+            TouchArea.dashExecutor = player.GetComponent<DashExecutor>();
+            TouchArea.freestyleExecutor = freestyle;
+            TouchArea.kickExecutor = kick;
             return player;
         }
 
