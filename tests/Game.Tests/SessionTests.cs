@@ -196,6 +196,8 @@ namespace Game.Tests
             var log = fsm.Fsm.EventLog;
             Assert.Equal(new[] { "NotOver", "Playing" }, log.Distinct());
             Run(1.5f);
+            Session.status = Status.PlayerDead;
+            Run(0.9f);
             Assert.DoesNotContain("Waited", log);
 
             foreach (var (status, name) in new[] { (Status.PlayerDead, "Dead"), (Status.BatteryEmpty, "Battery"), (Status.NotAchievedGoal, "Goal") })
