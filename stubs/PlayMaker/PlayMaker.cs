@@ -267,9 +267,8 @@ public class PlayMakerFSM : MonoBehaviour
     /// <summary>Sends the event to every live FSM.</summary>
     public static void BroadcastEvent(string fsmEventName)
     {
-        foreach (var go in EngineHost.Objects.Where(o => o.activeInHierarchy).ToArray())
-            foreach (var machine in go.GetComponents<PlayMakerFSM>())
-                if (machine.enabled) machine.SendEvent(fsmEventName);
+        foreach (var machine in EngineHost.Live<PlayMakerFSM>())
+            if (machine.enabled) machine.SendEvent(fsmEventName);
     }
 
     /// <summary>Stand-in only: adds a state and its actions, as the FSM asset holds them. The first is the start state.</summary>

@@ -142,8 +142,7 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             direction = direction.normalized;
             float nearest = maxDistance;
-            var colliders = EngineHost.Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>());
-            foreach (var collider in colliders.Where(c => c.enabled && !c.destroyed))
+            foreach (var collider in EngineHost.Live<Collider>().Where(c => c.enabled))
             {
                 var toCenter = collider.transform.position - origin;
                 float radius = collider.Radius;

@@ -91,7 +91,8 @@ namespace UnityEngine
             Resetting?.Invoke();
         }
 
-        private static IEnumerable<T> Live<T>() where T : Component
+        /// <summary>The components of that type on active objects, as a snapshot.</summary>
+        internal static IEnumerable<T> Live<T>() where T : Component
         {
             return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).Where(c => !c.destroyed).ToArray();
         }

@@ -93,7 +93,6 @@ namespace UnityEngine
             return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         }
 
-        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
         public bool CompareTag(string tag) { return objectTag == tag; }
 
