@@ -160,7 +160,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(5f, "DribbleDizzyClockwise")]
         [InlineData(-5f, "DribbleDizzyAnticlockwise")]
-        public void SpinDribbleSendsItsDirectionEventOnceAfterAFullTurn(float step, string expected)
+        public void SpinDribbleSendsItsDirectionEventOnceAfterAFullTurnEvenWhenAnotherColliderLeaves(float step, string expected)
         {
             DribbleRotationDetector spinner = null;
             Collider zombie = null;
@@ -176,6 +176,8 @@ namespace Game.Tests
             for (int i = 0; i < 120; i++)
             {
                 if (i == 70) Assert.Empty(spinner.fsm.Fsm.EventLog);
+                // After the spin has fired, another collider leaves the range.
+                if (i == 100) spinner.SendMessage("OnTriggerExit", Make("Ball").AddComponent<CapsuleCollider>());
                 spinner.transform.Rotate(0f, step, 0f);
                 spinner.SendMessage("OnTriggerStay", zombie);
                 EngineHost.RunFrame(Frame);

@@ -189,9 +189,9 @@ namespace Belrorel.ZombieDribble.Game.Behaviours.Gameplay.Dribble
                 this.animator.SetBool(this.rangeParameter, false);
             }
 
-            // Any exit by a tagged collider disarms detection. An exit by another collider leaves
-            // it armed, even if it was off.
-            isOnRange = !other.CompareTag(otherTag);
+            // Only an exit by a tagged collider disarms detection. An exit by another collider leaves
+            // it as it was.
+            isOnRange = isOnRange && !other.CompareTag(otherTag);
         }
 
         #endregion
