@@ -212,7 +212,6 @@ public static class Program
         staminaPickup.SendMessage("OnTriggerEnter", collider);
         Run(1f);
 
-        Social.localUser.Authenticate(null);
         controller.SetState("Game Over");
 
         Console.WriteLine("Score {0} ({1}), stamina {2:0.00}, battery {3:0.0}/{4}, coins {5} ({6})",

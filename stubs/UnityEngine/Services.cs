@@ -183,12 +183,15 @@ namespace UnityEngine
 
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
-                callback?.Invoke(true);
+                authenticated = !declinesSignIn;
+                callback?.Invoke(authenticated);
             }
         }
 
         private static readonly LocalUser user = new LocalUser();
+
+        /// <summary>Stand-in only: set by a test's own call, the player declines the sign-in.</summary>
+        public static bool declinesSignIn;
 
         /// <summary>Stand-in only: the scores reported, per leaderboard id.</summary>
         public static readonly Dictionary<string, long> reportedScores = new Dictionary<string, long>();
@@ -219,6 +222,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             user.authenticated = false;
+            declinesSignIn = false;
             reportedScores.Clear();
             reportedProgress.Clear();
             shownUI.Clear();

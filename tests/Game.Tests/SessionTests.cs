@@ -149,9 +149,12 @@ namespace Game.Tests
             Assert.Equal((0, 0, 0), (s.dribbleCounter, s.wave.dribbles, s.enemiesKilled));
         }
 
-        [Fact]
-        public void EndGameSessionSavesSendsGameOverAndReportsLeaderboardsOnlyWhenSignedIn()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EndGameSessionSavesSendsGameOverAndReportsLeaderboardsOnlyWhenSignedIn(bool declinesSignIn)
         {
+            Social.declinesSignIn = declinesSignIn;
             SaveConfig(new GameConfiguration { highscore = 100, totalSessions = 4 });
             var s = Session;
             s.status = Status.Playing; s.score = 150; s.coins = 70; s.dribbleCounter = 12; s.freestyleCounter = 5; s.multiplier = 2;
@@ -172,18 +175,13 @@ namespace Game.Tests
                 ["batteryCharge"] = 60f, ["restarts"] = 1
             };
             Assert.Equal(expected.OrderBy(p => p.Key), sent.Value.OrderBy(p => p.Key));
-            Assert.Empty(Social.reportedScores);
+            var reported = new Dictionary<string, long> { [LeaderboardID.HIGHSCORES] = 150, [LeaderboardID.DRIBBLES] = 12, [LeaderboardID.FREESTYLES] = 5 };
+            Assert.Equal(declinesSignIn ? new Dictionary<string, long>() : reported, Social.reportedScores);
 
             fsm.SetState("Again");
             Assert.Equal(Status.BatteryEmpty, s.status);
             Assert.Equal(5, Saved().totalSessions);
             Assert.Single(UnityEngine.Analytics.Analytics.events);
-
-            Social.localUser.Authenticate(null);
-            s.status = Status.Playing;
-            fsm.SetState("End");
-            Assert.Equal(new Dictionary<string, long> { [LeaderboardID.HIGHSCORES] = 150, [LeaderboardID.DRIBBLES] = 12, [LeaderboardID.FREESTYLES] = 5 },
-                Social.reportedScores);
         }
 
         [Fact]

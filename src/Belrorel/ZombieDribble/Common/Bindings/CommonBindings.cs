@@ -29,7 +29,10 @@ namespace Belrorel.ZombieDribble.Common.Bindings
             // The stored mute flags are applied here, as the settings screen only shows them.
             container.Bind<IAudioPlayer>().To(new AudioPlayer("Sounds/", configurations.soundMuted, configurations.musicMuted));
             container.Bind<IObjectPool>().To(new ObjectPool());
-            container.Bind<ISocialService>().To(new SocialService());
+            // The player signs in when the game starts; scores reach the leaderboards only once signed in.
+            var socialService = new SocialService();
+            socialService.Authenticate();
+            container.Bind<ISocialService>().To(socialService);
         }
     }
 }
