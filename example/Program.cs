@@ -1,6 +1,7 @@
 // The host's part for the game's scenes, done through the engine stand-in: each scene is built as it is saved
 // (objects, components and their inspector values), loaded, and run frame by frame while the touches, animation
-// events and trigger messages that Unity would deliver are delivered. Usage: Example [game|menu|store|init]
+// events and trigger messages that Unity would deliver are delivered. Usage: Example [game|menu|store|init]...
+// Scenes given together load one after the other in one run, as Unity switches scenes.
 using System;
 using System.IO;
 using System.Linq;
@@ -30,14 +31,15 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        switch (args.Length > 0 ? args[0] : "game")
-        {
-            case "game": GameScene(); break;
-            case "menu": MenuScene(); break;
-            case "store": StoreScene(); break;
-            case "init": InitScene(); break;
-            default: Console.Error.WriteLine("Usage: Example [game|menu|store|init]"); return 1;
-        }
+        foreach (var scene in args.Length > 0 ? args : new[] { "game" })
+            switch (scene)
+            {
+                case "game": GameScene(); break;
+                case "menu": MenuScene(); break;
+                case "store": StoreScene(); break;
+                case "init": InitScene(); break;
+                default: Console.Error.WriteLine("Usage: Example [game|menu|store|init]..."); return 1;
+            }
         return 0;
     }
 

@@ -1,5 +1,5 @@
-// Stand-ins for Unity's inspector and component attributes. They only mark code; RequireComponent is read by
-// GameObject.AddComponent and SerializeField by Instantiate's copy.
+// Stand-ins for Unity's inspector, component and start attributes. They only mark code; RequireComponent is read by
+// GameObject.AddComponent, SerializeField by Instantiate's copy and RuntimeInitializeOnLoadMethod by EngineHost.
 using System;
 
 namespace UnityEngine
@@ -45,6 +45,10 @@ namespace UnityEngine
         public readonly int order;
         public DefaultExecutionOrder(int order) { this.order = order; }
     }
+
+    /// <summary>Marks a static method that runs when a run starts, before the scripts of its first scene wake.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute

@@ -213,6 +213,11 @@ namespace UnityEngine
 
         public bool mute;
         public bool loop;
+        public AudioClip clip;
+
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = clip != null; }
 
         public void PlayOneShot(AudioClip oneShot) { played.Add(oneShot); }
     }

@@ -25,7 +25,7 @@ namespace UnityEngine
         private static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        private static bool loading, resetting;
+        private static bool loading, destroyingAll, runStarted;
 
         /// <summary>Runs when Reset clears the scene, so other stand-ins can clear their own records.</summary>
         public static event Action Resetting;
@@ -57,29 +57,37 @@ namespace UnityEngine
             Broadcast("LateUpdate");
         }
 
-        /// <summary>Builds a scene the way Unity loads one: the objects and their fields are all in place before any
-        /// script wakes, then the scripts of active objects wake in [DefaultExecutionOrder] order.</summary>
+        /// <summary>Builds a scene the way Unity loads one: the objects of the scene before are destroyed, the new
+        /// objects and their fields are all in place before any script wakes, the first scene of a run calls the
+        /// [RuntimeInitializeOnLoadMethod] methods, then the scripts of active objects wake in [DefaultExecutionOrder]
+        /// order.</summary>
         public static void LoadScene(Action build)
         {
+            DestroyAll();
             loading = true;
             try { build(); }
             finally { loading = false; }
+            if (!runStarted)
+            {
+                runStarted = true;
+                var starts = AppDomain.CurrentDomain.GetAssemblies()
+                    .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(EngineHost).Assembly.GetName().Name))
+                    .SelectMany(a => a.GetTypes()).SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)));
+                foreach (var start in starts) start.Invoke(null, null);
+            }
             var behaviours = Live<MonoBehaviour>()
                 .OrderBy(b => b.GetType().GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0).ToArray();
             foreach (var behaviour in behaviours)
                 if (!behaviour.destroyed && behaviour.gameObject.activeInHierarchy) Wake(behaviour);
         }
 
-        /// <summary>Destroys every object and clears time, input and the records of the stand-ins.</summary>
+        /// <summary>Destroys every object and clears time, input and the records of the stand-ins; the next scene
+        /// loaded starts a new run.</summary>
         public static void Reset()
         {
-            resetting = true;
-            try
-            {
-                foreach (var go in objects.ToArray())
-                    if (!go.destroyed && go.transform.parent == null) Destroy(go);
-            }
-            finally { resetting = false; }
+            DestroyAll();
+            runStarted = false;
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
@@ -89,6 +97,18 @@ namespace UnityEngine
             Social.Reset();
             Analytics.Analytics.events.Clear();
             Resetting?.Invoke();
+        }
+
+        /// <summary>Destroys every object; what the scripts throw meanwhile is logged, as Unity does.</summary>
+        private static void DestroyAll()
+        {
+            destroyingAll = true;
+            try
+            {
+                foreach (var go in objects.ToArray())
+                    if (!go.destroyed && go.transform.parent == null) Destroy(go);
+            }
+            finally { destroyingAll = false; }
         }
 
         /// <summary>The components of that type on active objects, as a snapshot.</summary>
@@ -136,7 +156,7 @@ namespace UnityEngine
             {
                 method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { argument });
             }
-            catch (TargetInvocationException e) when (resetting)
+            catch (TargetInvocationException e) when (destroyingAll)
             {
                 Debug.LogError(e.InnerException);
             }

@@ -105,13 +105,15 @@ namespace Game.Tests
             player.PlaySound("Kick");
             Assert.True(Resolve<GameConfiguration>().soundMuted && !Resolve<GameConfiguration>().musicMuted);
             Assert.Empty(player.soundSource.played);
-            Assert.False(player.musicSource.mute);
+            Assert.True(player.musicSource.isPlaying && !player.musicSource.mute);
             Assert.Equal("SoundOff MusicOn", Icons());
 
             audio.ToggleSfxState();
+            audio.ToggleMusicState();
             player.PlaySound("Kick");
             Assert.Equal("Kick", player.soundSource.played.Single().name);
-            Assert.Equal("SoundOn MusicOn", Icons());
+            Assert.True(player.musicSource.isPlaying && player.musicSource.mute);
+            Assert.Equal("SoundOn MusicOff", Icons());
         }
 
         [Fact]
@@ -163,6 +165,37 @@ namespace Game.Tests
 
             setter.UpdateSensbility(0.8f);
             Assert.Equal(0.8f, Resolve<GameConfiguration>().sensibility);
+        }
+
+        [Fact]
+        public void MenuChoicesReachTheGameSceneLoadedAfterItAndItsGameOverSavesThem()
+        {
+            Save(new GameConfiguration { controlType = 2, sensibility = 3f });
+            AudioSetter audio = null;
+            EngineHost.LoadScene(() =>
+            {
+                Make("Root").AddComponent<MenuRoot>();
+                audio = Make<AudioSetter>("Settings");
+                audio.sfx = Make<Image>("Sound");
+                audio.music = Make<Image>("Music");
+                audio.gameObject.AddComponent<ControlTypeSetter>().selectionIcons = new[] { Make<Image>("Type 1"), Make<Image>("Type 2"), Make<Image>("Type 3") };
+                audio.gameObject.AddComponent<SensibilitySetter>().slider = Make<Slider>("Sensibility");
+            });
+            EngineHost.RunFrame(Frame);
+            audio.ToggleSfxState();
+            audio.ToggleMusicState();
+            audio.GetComponent<ControlTypeSetter>().SetControlType(3);
+            audio.GetComponent<SensibilitySetter>().UpdateSensbility(1.25f);
+
+            Session.status = GameSession.GameStatus.Playing;
+            var controls = new[] { 2, 3 }.Select(id => new CheckControlType.ControlData { id = id, onType = new FsmEvent("Type " + id) }).ToArray();
+            var fsm = RunActions(new CheckControlType { controlTypes = controls }, new EndGameSession { session = SessionVariable() });
+            var player = (AudioPlayer)Resolve<IAudioPlayer>();
+            player.PlaySound("Kick");
+            Assert.True(player.soundSource.played.Count == 0 && player.musicSource.mute);
+            Assert.Equal(new[] { "Type 3" }, fsm.Fsm.EventLog);
+            var saved = new DataService().Load<GameConfiguration>(GameFileName.CONFIGURATIONS);
+            Assert.Equal((true, true, 3, 1.25f), (saved.soundMuted, saved.musicMuted, saved.controlType, saved.sensibility));
         }
 
         [Fact]

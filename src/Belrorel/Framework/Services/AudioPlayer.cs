@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Belrorel.Framework.Services
 {
     /// <summary>
-    /// Plays sounds loaded by name from Resources, and keeps the music source of the scene.
+    /// Plays sounds loaded by name from Resources, and the game's music, looping, on the music source of the scene.
     /// </summary>
     public class AudioPlayer : IAudioPlayer
     {
@@ -29,6 +29,8 @@ namespace Belrorel.Framework.Services
             soundSource = go.AddComponent<AudioSource>();
             musicSource = go.AddComponent<AudioSource>();
             musicSource.loop = true;
+            musicSource.clip = Resources.Load<AudioClip>(soundsPath + "Music");
+            musicSource.Play();
             MuteSound(soundMuted);
             MuteMusic(musicMuted);
         }

@@ -15,11 +15,28 @@ namespace Belrorel.ZombieDribble.Common.Bindings
     [BindingPriority(3)]
     public class CommonBindings : IBindingsSetup
     {
+        // Loaded once a run: every scene binds the same configuration, so what one scene's settings change counts in
+        // the next scenes and is saved by their next save.
+        private static GameConfiguration configurations;
+
+        [RuntimeInitializeOnLoadMethod]
+        private static void OnRunStart()
+        {
+            configurations = null;
+        }
+
         public void SetupBindings(IInjectionContainer container)
         {
             var dataService = new DataService();
-            // A configuration is saved only after the first play, so the first start gets a new one.
-            var configurations = dataService.Load<GameConfiguration>(GameFileName.CONFIGURATIONS) ?? new GameConfiguration();
+            var socialService = new SocialService();
+            if (configurations == null)
+            {
+                // A configuration is saved only after the first play, so the first start gets a new one.
+                configurations = dataService.Load<GameConfiguration>(GameFileName.CONFIGURATIONS) ?? new GameConfiguration();
+                // The player signs in once a run, when the game starts; scores reach the leaderboards only once
+                // signed in.
+                socialService.Authenticate();
+            }
 
             container.Bind<IDataService>().To(dataService);
             container.Bind<GameConfiguration>().To(configurations);
@@ -29,9 +46,6 @@ namespace Belrorel.ZombieDribble.Common.Bindings
             // The stored mute flags are applied here, as the settings screen only shows them.
             container.Bind<IAudioPlayer>().To(new AudioPlayer("Sounds/", configurations.soundMuted, configurations.musicMuted));
             container.Bind<IObjectPool>().To(new ObjectPool());
-            // The player signs in when the game starts; scores reach the leaderboards only once signed in.
-            var socialService = new SocialService();
-            socialService.Authenticate();
             container.Bind<ISocialService>().To(socialService);
         }
     }
