@@ -151,7 +151,9 @@ public static class Program
             enemyFsm = enemy.AddComponent<PlayMakerFSM>();
             enemyFsm.AddState("Chase",
                 new SetAnimatorSpeedFromAgent { session = sessionVariable, maximumSpeed = 3f },
-                new GameObjectInSight { targetTag = "Player", offset = new Vector3(0f, 0.5f, 0f), distance = 10f, interval = 0.5f, session = sessionVariable, onSight = new FsmEvent("PlayerInSight") });
+                new GameObjectInSight { targetTag = "Player", offset = new Vector3(0f, 0.5f, 0f), distance = 10f, interval = 0.5f, session = sessionVariable, onSight = new FsmEvent("PlayerInSight") })
+                .AddTransition("Stun", "Killed");
+            enemyFsm.AddState("Killed");
             freestyle.listeners = new[] { enemyFsm };
 
             coin = Make("Coin");
@@ -164,18 +166,20 @@ public static class Program
             var batteryImage = Make("Battery Bar", hud.transform).AddComponent<Image>();
             controller = Make("Game Controller").AddComponent<PlayMakerFSM>();
             controller.AddState("Start",
-                new StartGameSession { session = sessionVariable, battery = 60, continuePrice = 100, continueMultiplier = 1.5f, batteryAnimatorParameter = "Interval" },
+                new StartGameSession { session = sessionVariable, battery = 15, continuePrice = 100, continueMultiplier = 1.5f, batteryAnimatorParameter = "Interval" },
                 new UpdateWaveData { session = sessionVariable, increaseWaveNumber = true, increaseDayNumber = true, scoreMultiplier = 2 },
-                new UpdateDayGoal { session = sessionVariable, dribbleGoal = 3, freestyleGoal = 5 });
+                new UpdateDayGoal { session = sessionVariable, dribbleGoal = 3, freestyleGoal = 5 })
+                .AddTransition("FINISHED", "Playing");
             controller.AddState("Playing",
-                new BatteryStat { session = sessionVariable, image = batteryImage, animatorParameter = "Interval", interval = 0.5f, batteryEmpty = new FsmEvent("BatteryEmpty") });
+                new BatteryStat { session = sessionVariable, image = batteryImage, animatorParameter = "Interval", interval = 0.5f, batteryEmpty = new FsmEvent("BatteryEmpty") })
+                .AddTransition("BatteryEmpty", "Game Over");
             controller.AddState("Game Over",
-                new EndGameSession { session = sessionVariable, status = GameSession.GameStatus.PlayerDead },
+                new EndGameSession { session = sessionVariable, status = GameSession.GameStatus.BatteryEmpty },
                 new UpdateScoreText { session = sessionVariable, textFieldScore = scoreText, textFieldCoins = coinsText });
         });
 
         EngineHost.RunFrame(Frame);
-        controller.SetState("Playing");
+        Console.WriteLine("Session: \"{0}\", status {1}", controller.ActiveStateName, session.status);
         Run(0.5f);
 
         var freestyler = player.GetComponent<FreestyleExecutor>();
@@ -213,8 +217,12 @@ public static class Program
         battery.SendMessage("OnTriggerEnter", collider);
         staminaPickup.SendMessage("OnTriggerEnter", collider);
         Run(1f);
+        Console.WriteLine("Enemy: \"{0}\"; session: \"{1}\", battery {2:0.0}", enemyFsm.ActiveStateName, controller.ActiveStateName, session.batteryCurrent);
 
-        controller.SetState("Game Over");
+        // The battery drains until its empty event moves the session to its game over.
+        var playing = 0f;
+        for (; controller.ActiveStateName == "Playing"; playing += Frame) EngineHost.RunFrame(Frame);
+        Console.WriteLine("Session: \"{0}\" after {1:0.0} s more", controller.ActiveStateName, playing);
 
         Console.WriteLine("Score {0} ({1}), stamina {2:0.00}, battery {3:0.0}/{4}, coins {5} ({6})",
             session.score, scoreText.text, session.stamina, session.batteryCurrent, session.batteryCharge, session.coins, coinsText.text);
@@ -289,16 +297,21 @@ public static class Program
             itemUI.SetActive(false);
 
             store = Make("Store").AddComponent<PlayMakerFSM>();
-            store.AddState("Load", new LoadStoreItems { skins = lists[0], armors = lists[1], belts = lists[2], boots = lists[3], consumables = lists[4] });
+            store.AddState("Load", new LoadStoreItems { skins = lists[0], armors = lists[1], belts = lists[2], boots = lists[3], consumables = lists[4] })
+                .AddTransition("FINISHED", "Display 0");
             foreach (var list in lists)
-                store.AddState("Display " + Array.IndexOf(lists, list),
+            {
+                var display = store.AddState("Display " + Array.IndexOf(lists, list),
                     new DisplayStoreItems { parent = (RectTransform)canvas, prefab = itemUI.transform, poolName = "StoreItemsUI", list = list, emptyUI = empty });
+                for (int tab = 0; tab < lists.Length; tab++) display.AddTransition("Show " + tab, "Display " + tab);
+            }
         });
         EngineHost.RunFrame(Frame);
 
         foreach (var list in lists)
         {
-            store.SetState("Display " + Array.IndexOf(lists, list));
+            // The event that the list's tab button sends.
+            store.SendEvent("Show " + Array.IndexOf(lists, list));
             var shownItems = Enumerable.Range(0, canvas.childCount).Select(i => canvas.GetChild(i).GetComponent<StoreItemRenderer>());
             foreach (var shown in shownItems.Where(r => r != null && r.gameObject.activeSelf))
             {

@@ -1,8 +1,10 @@
 // Stand-in for PlayMaker's runtime (HutongGames.PlayMaker and the global PlayMakerFSM), written for this project's
 // callers. An FSM runs its states the way PlayMaker does: when it starts, each action's null Fsm* fields become
 // "None" variables and null owner fields mean the owner (as PlayMaker's saved data has them), then each action
-// wakes; entering a state calls OnEnter of its actions, and each frame OnUpdate of those not finished. The
-// transition table is scene data and is not rebuilt: events sent to an FSM are recorded in Fsm.EventLog.
+// wakes; entering a state calls OnEnter of its actions, and each frame OnUpdate of those not finished. An event sent
+// to an FSM (recorded in Fsm.EventLog) follows the active state's transition for it, and a state whose actions have
+// all finished sends FINISHED; the transitions are scene data that the host declares. An FSM whose object is
+// disabled starts over from its start state, the first, when it is enabled again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,10 +174,25 @@ namespace HutongGames.PlayMaker
     }
 
     [Serializable]
+    public class FsmTransition
+    {
+        public string EventName;
+        public string ToState;
+    }
+
+    [Serializable]
     public class FsmState
     {
         public string Name;
         public List<FsmStateAction> Actions = new List<FsmStateAction>();
+        public List<FsmTransition> Transitions = new List<FsmTransition>();
+
+        /// <summary>Stand-in only: declares the state's transition on the event, as the FSM asset holds it.</summary>
+        public FsmState AddTransition(string eventName, string toState)
+        {
+            Transitions.Add(new FsmTransition { EventName = eventName, ToState = toState });
+            return this;
+        }
     }
 
     [Serializable]
@@ -189,6 +206,7 @@ namespace HutongGames.PlayMaker
 
         [NonSerialized] private PlayMakerFSM owner;
         [NonSerialized] private FsmState activeState;
+        [NonSerialized] private bool finishedSent;
 
         public GameObject GameObject { get { return owner.gameObject; } }
         public string ActiveStateName { get { return activeState == null ? string.Empty : activeState.Name; } }
@@ -196,7 +214,24 @@ namespace HutongGames.PlayMaker
 
         public void Event(FsmEvent fsmEvent)
         {
-            if (fsmEvent != null) EventLog.Add(fsmEvent.Name);
+            if (fsmEvent == null) return;
+            EventLog.Add(fsmEvent.Name);
+            Follow(fsmEvent.Name);
+        }
+
+        /// <summary>Enters the state that the active state's transition on the event leads to, if it has one.</summary>
+        private void Follow(string eventName)
+        {
+            var transition = activeState?.Transitions.FirstOrDefault(t => t.EventName == eventName);
+            if (transition != null) Enter(States.First(s => s.Name == transition.ToState));
+        }
+
+        /// <summary>Sends FINISHED once the actions of the state, still active, have all finished.</summary>
+        private void CheckFinished(FsmState state)
+        {
+            if (activeState != state || finishedSent || !state.Actions.All(a => a.Finished)) return;
+            finishedSent = true;
+            Follow("FINISHED");
         }
 
         public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
@@ -211,6 +246,14 @@ namespace HutongGames.PlayMaker
             foreach (var action in States.SelectMany(s => s.Actions)) Init(action);
             var first = stateName == null ? States.FirstOrDefault() : States.First(s => s.Name == stateName);
             if (first != null) Enter(first);
+        }
+
+        /// <summary>Leaves the active state, so that the FSM starts over when enabled again.</summary>
+        internal void Stop() { activeState = null; }
+
+        internal void Restart()
+        {
+            if (activeState == null && States.Count > 0) Enter(States[0]);
         }
 
         /// <summary>Fills the fields PlayMaker's saved data never leaves null, then wakes the action.</summary>
@@ -233,14 +276,18 @@ namespace HutongGames.PlayMaker
             action.Awake();
         }
 
+        /// <summary>Calls OnEnter of the state's actions until one of them leaves it.</summary>
         internal void Enter(FsmState state)
         {
             activeState = state;
+            finishedSent = false;
             foreach (var action in state.Actions)
             {
+                if (activeState != state) return;
                 action.Finished = false;
                 action.OnEnter();
             }
+            CheckFinished(state);
         }
 
         internal void Update()
@@ -249,6 +296,7 @@ namespace HutongGames.PlayMaker
             if (state == null) return;
             foreach (var action in state.Actions)
                 if (!action.Finished && activeState == state) action.OnUpdate();
+            CheckFinished(state);
         }
     }
     #endregion
@@ -262,7 +310,7 @@ public class PlayMakerFSM : MonoBehaviour
     public FsmVariables FsmVariables { get { return fsm.Variables; } }
     public string ActiveStateName { get { return fsm.ActiveStateName; } }
 
-    public void SendEvent(string eventName) { fsm.EventLog.Add(eventName); }
+    public void SendEvent(string eventName) { fsm.Event(new FsmEvent(eventName)); }
 
     /// <summary>Sends the event to every live FSM.</summary>
     public static void BroadcastEvent(string fsmEventName)
@@ -292,6 +340,13 @@ public class PlayMakerFSM : MonoBehaviour
     {
         if (!fsm.Started) fsm.Start(this);
     }
+
+    private void OnEnable()
+    {
+        if (fsm.Started) fsm.Restart();
+    }
+
+    private void OnDisable() { fsm.Stop(); }
 
     private void Update() { fsm.Update(); }
 }

@@ -75,9 +75,10 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (needed != null && !needed.IsInterface && !needed.IsAbstract && GetComponent(needed) == null)
-                        AddComponent(needed);
+            {
+                var needed = require.m_Type0;
+                if (!needed.IsInterface && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
+            }
 
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;

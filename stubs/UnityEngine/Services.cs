@@ -196,12 +196,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: the scores reported, per leaderboard id.</summary>
         public static readonly Dictionary<string, long> reportedScores = new Dictionary<string, long>();
 
-        /// <summary>Stand-in only: the progress reported, per achievement id.</summary>
-        public static readonly Dictionary<string, double> reportedProgress = new Dictionary<string, double>();
-
-        /// <summary>Stand-in only: the platform screens asked for.</summary>
-        public static readonly List<string> shownUI = new List<string>();
-
         public static ILocalUser localUser { get { return user; } }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
@@ -210,22 +204,17 @@ namespace UnityEngine
             callback?.Invoke(true);
         }
 
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            reportedProgress[achievementID] = progress;
-            callback?.Invoke(true);
-        }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback?.Invoke(true); }
 
-        public static void ShowLeaderboardUI() { shownUI.Add("Leaderboard"); }
-        public static void ShowAchievementsUI() { shownUI.Add("Achievements"); }
+        /// <summary>The platform's screens are not shown outside Unity.</summary>
+        public static void ShowLeaderboardUI() { }
+        public static void ShowAchievementsUI() { }
 
         internal static void Reset()
         {
             user.authenticated = false;
             declinesSignIn = false;
             reportedScores.Clear();
-            reportedProgress.Clear();
-            shownUI.Clear();
         }
     }
 }

@@ -95,6 +95,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SessionFsmGoesFromStartToGameOverOnTheGamesOwnEvents()
+        {
+            var stat = new BatteryStat { session = SessionVariable(), interval = 0.5f, batteryEmpty = Ev("BatteryEmpty") };
+            PlayMakerFSM fsm = null;
+            LoadGame(() =>
+            {
+                stat.image = Make<Image>("Battery Bar");
+                fsm = Make<PlayMakerFSM>("Game Controller");
+                fsm.AddState("Start", new StartGameSession { session = SessionVariable(), battery = 1, continuePrice = 100 }).AddTransition("FINISHED", "Playing");
+                fsm.AddState("Playing", stat).AddTransition("BatteryEmpty", "Game Over");
+                fsm.AddState("Game Over", new EndGameSession { session = SessionVariable(), status = Status.BatteryEmpty });
+            });
+            EngineHost.RunFrame(Frame);
+            Assert.Equal(("Playing", Status.Playing), (fsm.ActiveStateName, Session.status));
+            fsm.SendEvent("Pause");
+            Run(0.6f);
+            Assert.Equal("Playing", fsm.ActiveStateName);
+            Run(0.5f);
+            Assert.Equal(("Game Over", Status.BatteryEmpty), (fsm.ActiveStateName, Session.status));
+        }
+
+        [Fact]
         public void UpdateGameSessionAddsWeightedPointsAndCounters()
         {
             var s = Session;

@@ -90,6 +90,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AKickedZombieSpawnedAgainFromThePoolChasesAgainAtTheCurrentWaveSpeed()
+        {
+            var wave = Session.wave;
+            wave.enemiesMinPerSpawn = wave.enemiesMaxPerSpawn = wave.enemiesLimit = 1;
+            wave.spawnInterval = 1f;
+            LoadGame(() =>
+            {
+                var prefab = Make("Zombie", null, "Enemy");
+                prefab.AddComponent<Animator>();
+                prefab.AddComponent<NavMeshAgent>().speed = 2f;
+                var fsm = prefab.AddComponent<PlayMakerFSM>();
+                fsm.AddState("Chase", new SetAnimatorSpeedFromAgent { session = SessionVariable(), maximumSpeed = 3f }).AddTransition("Stun", "Killed");
+                fsm.AddState("Killed");
+                prefab.SetActive(false);
+                var go = Make("Spawner");
+                go.AddComponent<PlayMakerFSM>().AddState("Wave", new UpdateSpawnerData { session = SessionVariable() });
+                var spawner = go.AddComponent<RandomSpawner>();
+                spawner.prefab = prefab.transform;
+                spawner.spawnPoints = new[] { Make("Point").transform };
+            });
+            EngineHost.RunFrame(Frame);
+            var zombie = GameObject.FindWithTag("Enemy").GetComponent<PlayMakerFSM>();
+            Assert.Equal(("Chase", 2f), (zombie.ActiveStateName, zombie.GetComponent<Animator>().speed));
+
+            zombie.SendEvent("Stun");
+            Assert.Equal("Killed", zombie.ActiveStateName);
+            zombie.gameObject.SetActive(false);
+            wave.enemySpeedMultiplier = 1.25f;
+            Run(1f);
+            Assert.Same(zombie.gameObject, GameObject.FindWithTag("Enemy"));
+            Assert.Equal(("Chase", 2.5f), (zombie.ActiveStateName, zombie.GetComponent<Animator>().speed));
+        }
+
+        [Fact]
         public void DayGoalIsSetShownCheckedAndFillsTheSpawnedDribbleGoal()
         {
             var wave = Session.wave;
