@@ -85,17 +85,7 @@ namespace Game.Tests
         public void AudioSetterShowsTheStoredFlagsAndItsTogglesMuteTheAudioPlayer()
         {
             Save(new GameConfiguration { musicMuted = true });
-            AudioSetter audio = null;
-            EngineHost.LoadScene(() =>
-            {
-                Make("Root").AddComponent<MenuRoot>();
-                audio = Make<AudioSetter>("Settings");
-                audio.sfx = Make<Image>("Sound");
-                audio.music = Make<Image>("Music");
-                audio.sfxOn = new Sprite("SoundOn"); audio.sfxOff = new Sprite("SoundOff");
-                audio.musicOn = new Sprite("MusicOn"); audio.musicOff = new Sprite("MusicOff");
-            });
-            EngineHost.RunFrame(Frame);
+            var audio = LoadSettings();
             string Icons() => audio.sfx.sprite.name + " " + audio.music.sprite.name;
             Assert.Equal("SoundOn MusicOff", Icons());
 
@@ -153,14 +143,7 @@ namespace Game.Tests
         public void SensibilitySliderShowsTheStoredValueAndStoresANewOne()
         {
             Save(new GameConfiguration { sensibility = 0.3f });
-            SensibilitySetter setter = null;
-            EngineHost.LoadScene(() =>
-            {
-                Make("Root").AddComponent<MenuRoot>();
-                setter = Make<SensibilitySetter>("Settings");
-                setter.slider = Make<Slider>("Sensibility");
-            });
-            EngineHost.RunFrame(Frame);
+            var setter = LoadSettings().GetComponent<SensibilitySetter>();
             Assert.Equal(0.3f, setter.slider.value);
 
             setter.UpdateSensbility(0.8f);
@@ -171,17 +154,7 @@ namespace Game.Tests
         public void MenuChoicesReachTheGameSceneLoadedAfterItAndItsGameOverSavesThem()
         {
             Save(new GameConfiguration { controlType = 2, sensibility = 3f });
-            AudioSetter audio = null;
-            EngineHost.LoadScene(() =>
-            {
-                Make("Root").AddComponent<MenuRoot>();
-                audio = Make<AudioSetter>("Settings");
-                audio.sfx = Make<Image>("Sound");
-                audio.music = Make<Image>("Music");
-                audio.gameObject.AddComponent<ControlTypeSetter>().selectionIcons = new[] { Make<Image>("Type 1"), Make<Image>("Type 2"), Make<Image>("Type 3") };
-                audio.gameObject.AddComponent<SensibilitySetter>().slider = Make<Slider>("Sensibility");
-            });
-            EngineHost.RunFrame(Frame);
+            var audio = LoadSettings();
             audio.ToggleSfxState();
             audio.ToggleMusicState();
             audio.GetComponent<ControlTypeSetter>().SetControlType(3);
@@ -342,6 +315,26 @@ namespace Game.Tests
             Assert.InRange((camera.position - rest).magnitude, 1e-4f, 0.2f);
             Run(0.6f);
             Near(rest, camera.position);
+        }
+
+        /// <summary>Loads a menu scene whose settings panel holds the audio, control type and sensibility setters, and
+        /// runs its first frame.</summary>
+        private static AudioSetter LoadSettings()
+        {
+            AudioSetter audio = null;
+            EngineHost.LoadScene(() =>
+            {
+                Make("Root").AddComponent<MenuRoot>();
+                audio = Make<AudioSetter>("Settings");
+                audio.sfx = Make<Image>("Sound");
+                audio.music = Make<Image>("Music");
+                audio.sfxOn = new Sprite("SoundOn"); audio.sfxOff = new Sprite("SoundOff");
+                audio.musicOn = new Sprite("MusicOn"); audio.musicOff = new Sprite("MusicOff");
+                audio.gameObject.AddComponent<ControlTypeSetter>().selectionIcons = new[] { Make<Image>("Type 1"), Make<Image>("Type 2"), Make<Image>("Type 3") };
+                audio.gameObject.AddComponent<SensibilitySetter>().slider = Make<Slider>("Sensibility");
+            });
+            EngineHost.RunFrame(Frame);
+            return audio;
         }
 
         private static void Save(GameConfiguration configuration) => new DataService().Save(GameFileName.CONFIGURATIONS, configuration);
