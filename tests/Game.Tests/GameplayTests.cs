@@ -163,27 +163,35 @@ namespace Game.Tests
         public void SpinDribbleSendsItsDirectionEventOnceAfterAFullTurnEvenWhenAnotherColliderLeaves(float step, string expected)
         {
             DribbleRotationDetector spinner = null;
-            Collider zombie = null;
+            Collider zombie = null, ball = null;
             LoadGame(() =>
             {
                 spinner = Make<DribbleRotationDetector>("Player");
                 spinner.otherTag = "Enemy";
                 spinner.fsm = MakeFsm();
+                spinner.resetTimer = 1.5f;
+                spinner.animator = spinner.gameObject.AddComponent<Animator>();
                 zombie = Make("Zombie", null, "Enemy").AddComponent<CapsuleCollider>();
+                ball = Make("Ball").AddComponent<CapsuleCollider>();
             });
             EngineHost.RunFrame(Frame);
             spinner.SendMessage("OnTriggerEnter", zombie);
             for (int i = 0; i < 120; i++)
             {
                 if (i == 70) Assert.Empty(spinner.fsm.Fsm.EventLog);
-                // After the spin has fired, another collider leaves the range.
-                if (i == 100) spinner.SendMessage("OnTriggerExit", Make("Ball").AddComponent<CapsuleCollider>());
+                // Other colliders leave the range before and after the spin has fired; the ball stays in it until then.
+                if (i == 30) spinner.SendMessage("OnTriggerExit", Make("Cone").AddComponent<CapsuleCollider>());
+                if (i == 100) spinner.SendMessage("OnTriggerExit", ball);
                 spinner.transform.Rotate(0f, step, 0f);
                 spinner.SendMessage("OnTriggerStay", zombie);
+                if (i < 100) spinner.SendMessage("OnTriggerStay", ball);
                 EngineHost.RunFrame(Frame);
             }
             Assert.Equal(new[] { expected }, spinner.fsm.Fsm.EventLog);
             Assert.Equal(1.03f, Session.stamina, 3);
+            Assert.True(spinner.animator.GetBool("Close"));
+            spinner.SendMessage("OnTriggerExit", zombie);
+            Assert.False(spinner.animator.GetBool("Close"));
         }
 
         [Fact]

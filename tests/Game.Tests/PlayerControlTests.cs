@@ -107,6 +107,9 @@ namespace Game.Tests
             Touch(control, new Vector2(100f, 100f), new Vector2(102f, 100f), 0.1f);
             Assert.True(animator.GetBool("Freestyle"));
             Assert.Equal("Freestyle", Camera.main.GetComponent<HandcamFollow>().currentStateSetName);
+            // A tap held while the freestyle runs counts its time once, so the freestyle goes on.
+            Touch(control, new Vector2(100f, 100f), new Vector2(102f, 100f), 0.3f);
+            Assert.True(animator.GetBool("Freestyle"));
             Run(0.4f);
             Assert.True(animator.GetBool("Freestyle"));
             Run(0.2f);
@@ -114,7 +117,7 @@ namespace Game.Tests
 
             Touch(control, new Vector2(100f, 100f), new Vector2(300f, 100f), 0.2f);
             Assert.True(animator.GetBool("Dash"));
-            Assert.Equal(0.67f, Session.stamina, 3);
+            Assert.Equal(0.62f, Session.stamina, 3);
 
             control.OnPointerDown(new PointerEventData { position = new Vector2(100f, 100f) });
             Run(0.6f);

@@ -214,11 +214,12 @@ namespace Game.Tests
                 new CheckGameStatus { session = SessionVariable(), isPlaying = Ev("Playing"), isPlayerDead = Ev("Dead"), isBatteryEmpty = Ev("Battery"), isNotAchievedGoal = Ev("Goal") },
                 new WaitGameOver { session = SessionVariable(), time = 1f, gameOver = true, finishEvent = Ev("Waited") });
             var log = fsm.Fsm.EventLog;
-            Assert.Equal(new[] { "NotOver", "Playing" }, log.Distinct());
+            Assert.Equal(new[] { "NotOver", "Playing" }, log);
             Run(1.5f);
             Session.status = Status.PlayerDead;
             Run(0.9f);
-            Assert.DoesNotContain("Waited", log);
+            // Without everyFrame the checks ran once, on entering.
+            Assert.Equal(new[] { "NotOver", "Playing" }, log);
 
             foreach (var (status, name) in new[] { (Status.PlayerDead, "Dead"), (Status.BatteryEmpty, "Battery"), (Status.NotAchievedGoal, "Goal") })
             {

@@ -297,6 +297,10 @@ namespace Game.Tests
             wave.freestyles = 1;
             fsm.SetState("Reset");
             Assert.Equal("Achieved", fsm.Fsm.EventLog.Last());
+            // Without everyFrame the check and its reset run once: later dribbles are kept.
+            wave.dribbles = 1;
+            EngineHost.RunFrame(Frame);
+            Assert.Equal(1, wave.dribbles);
         }
     }
 }

@@ -39,6 +39,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			gameSession = (GameSession)session.Value;
 			if(!everyFrame) Check();
+			if(!everyFrame) Finish();
 		}
 
 		public override void OnUpdate()

@@ -33,6 +33,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			gameSession = (GameSession)session.Value;
 			if(!everyFrame) Check();
+			if(!everyFrame) Finish();
 		}
 
 		public override void OnUpdate()

@@ -103,9 +103,9 @@ namespace Belrorel.ZombieDribble.Game.Behaviours.Controllers
                 }
             }
 
-            // The same counter is reused here to time freestyle inactivity; OnPointerDown resets
-            // it to zero, so each new tap restarts the freestyle window.
-            if(this.freestyleExecutor.IsRunning())
+            // The same counter is reused here to time freestyle inactivity while no finger is down;
+            // OnPointerDown resets it to zero, so each new tap restarts the freestyle window.
+            else if(this.freestyleExecutor.IsRunning())
             {
                 counter += Time.deltaTime;
 

@@ -77,7 +77,8 @@ namespace Belrorel.ZombieDribble.Game.Behaviours.Controllers
         private void OnDisable()
         {
             // Cancels every executor when this component is disabled, so no action keeps running
-            // without input.
+            // without input. Disabled before Start, it holds no executor yet.
+            if (this.kickExecutor == null) return;
             this.kickExecutor.Cancel();
             this.dashExecutor.Cancel();
             this.freestyleExecutor.Cancel();

@@ -111,7 +111,7 @@ namespace Belrorel.ZombieDribble.Game.Behaviours.Gameplay.Dribble
 
         protected void OnTriggerStay(Collider other)
         {
-            if(isOnRange)
+            if(isOnRange && other.CompareTag(otherTag))
             {
                 this.timer += Time.deltaTime;
 
@@ -184,7 +184,7 @@ namespace Belrorel.ZombieDribble.Game.Behaviours.Gameplay.Dribble
 
         protected void OnTriggerExit(Collider other)
         {
-            if(isOnRange && this.animator != null)
+            if(other.CompareTag(otherTag) && this.animator != null)
             {
                 this.animator.SetBool(this.rangeParameter, false);
             }

@@ -167,8 +167,8 @@ namespace Belrorel.ZombieDribble.Game.Behaviours.Gameplay.Executors
 					var isInRange = sqrDistance >= minSqrDistance && sqrDistance < closestDistance;
 					var isInAngle = true;
 
-					// The angle test is skipped when either bound sits at its extreme of 0 or 360.
-					if (minAngle != 0f && maxAngle != 360f)
+					// The angle test is skipped only when the bounds span the whole 0–360.
+					if (minAngle != 0f || maxAngle != 360f)
 					{
 						var angle = Vector3.Angle(transform.forward, direction);
 						isInAngle = angle >= minAngle && angle < maxAngle;
