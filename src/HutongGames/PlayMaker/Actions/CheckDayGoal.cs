@@ -38,8 +38,11 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			gameSession = (GameSession)session.Value;
-			if(!everyFrame) Check();
-			if(!everyFrame) Finish();
+			if(!everyFrame)
+			{
+				Check();
+				Finish();
+			}
 		}
 
 		public override void OnUpdate()
